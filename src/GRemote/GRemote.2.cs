@@ -1,0 +1,37 @@
+using System.Drawing.Imaging;
+using System.Windows.Forms;
+using Microsoft.Win32;
+using System.Net.Sockets;
+using Microsoft.WindowsMobile.Status;
+using GRemote.Resources;
+
+namespace GRemote
+{
+	internal delegate void DelegateThreadRecive();
+
+	/// <summary>
+	/// Values come from position (GMouse 0 … Mouse 7). Reordering the members changes them.
+	/// </summary>
+	public enum tSelectedControler {
+		GMouse,
+		Keyboard,
+		GCenter,
+		Welcome,
+		GPad,
+		GMedia,
+		Touchpad,
+		Mouse
+	}
+
+	public enum tTimerState
+	{
+		Idle,
+		Repaint
+	}
+
+	public struct tPoint
+	{
+		public int X;
+		public int Y;
+	}
+}

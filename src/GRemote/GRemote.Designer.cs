@@ -1,0 +1,51 @@
+using System;
+using System.Windows.Forms;
+using System.Net;
+using System.Drawing.Imaging;
+using System.Net.Sockets;
+using Microsoft.WindowsMobile.Status;
+using Microsoft.Win32;
+
+namespace GRemote
+{
+    public struct tUDPSender
+    {
+        public int Port;
+        public string IP;
+        public EndPoint EP;
+        public Socket Socket;
+    }
+
+    public enum tKeyState
+    {
+        Rel,
+        Pressed,
+        Holded
+    }
+
+    public enum FType
+    {
+        LeftBtnPress = 1,
+        LeftBtnRel,
+        RightBtnPress,
+        RightBtnRel,
+        MouseDown,
+        MouseUp,
+        MouseMove,
+        EchoPing,
+        ScrollWheel,
+        EchoSearchQuery,
+        EchoSearchRes,
+        KeyDown,
+        KeyUp,
+        KeyPress,
+        TouchPadMove,
+        TouchPadUp,
+        TouchPadDown
+    }
+
+    public delegate void UDPReciveEventHandler(object sender, EventArgs e);
+
+    public delegate void delegateOnTimerCallback();
+
+}
