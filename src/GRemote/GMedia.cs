@@ -2,7 +2,6 @@ using System.Drawing;
 using System.Drawing.Imaging;
 using System.Windows.Forms;
 using System.Net.Sockets;
-using Microsoft.WindowsMobile.Status;
 using Microsoft.Win32;
 using GRemote.Resources;
 
@@ -72,7 +71,7 @@ namespace GRemote
 		public void MouseDown(MouseEventArgs e)
 		{
 			//get color on position
-			Color color = ImgGMediaMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
+			MaskColor color = ImgGMediaMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
 			// Packets are two bytes: the FType code, then a key code. Only the first 2 of the 5
 			// bytes are sent.
 			byte[] buffer = new byte[5];

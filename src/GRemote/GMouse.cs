@@ -13,7 +13,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
-using GRemote.Sensors;
+using Sensors;
 
 
 namespace GRemote
@@ -28,15 +28,15 @@ namespace GRemote
 
         GRemote ParentForm;
 
-        Image ImgGMouse = new Bitmap(GRemote.Resources.Images.GMouse);
-        Image ImgGMouseTouch = new Bitmap(GRemote.Resources.Images.GMouse_touchfree);
-        Image ImgGMouseBack = new Bitmap(GRemote.Resources.Images.GMouse_back);
-        Image ImgGMouseKeyboard = new Bitmap(GRemote.Resources.Images.GMouse_keyboard);
+        Image ImgGMouse = new Bitmap(global::GRemote.Resources.Images.GMouse);
+        Image ImgGMouseTouch = new Bitmap(global::GRemote.Resources.Images.GMouse_touchfree);
+        Image ImgGMouseBack = new Bitmap(global::GRemote.Resources.Images.GMouse_back);
+        Image ImgGMouseKeyboard = new Bitmap(global::GRemote.Resources.Images.GMouse_keyboard);
         /// <summary>
         /// Hit-test map laid out like ImgGMouse; MouseDown uses only its pixel colours to decide
         /// which control was tapped.
         /// </summary>
-        Bitmap ImgGMouseMask = new Bitmap(GRemote.Resources.Images.GMouse_mask);
+        Bitmap ImgGMouseMask = new Bitmap(global::GRemote.Resources.Images.GMouse_mask);
 
         Rectangle ImgGMouseContainer;
         Rectangle ImgGMouseTouchContainer;
@@ -165,7 +165,7 @@ namespace GRemote
         {
             // Screen coordinates are divided by MaskDiv to address the mask; e.g. with MaskDiv 2,
             // a tap at (100, 60) reads mask pixel (50, 30).
-            Color pixel = ImgGMouseMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
+            MaskColor pixel = ImgGMouseMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
 
             Byte[] buff = new Byte[5];
             if (pixel != Color.White) {

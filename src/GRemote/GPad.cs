@@ -117,7 +117,7 @@ namespace GRemote
 
 		public void MouseDown(MouseEventArgs e)
 		{
-			Color clr;
+			MaskColor clr;
 			// Five bytes are allocated, but each SendTo below sends only the first two: message
 			// type, then key code.
 			byte[] MyGSenseUDPPackets = new byte[5];
@@ -149,7 +149,7 @@ namespace GRemote
 			// sends the key-up.
 			if (clr == Color.Black)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Back;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				BkspcKey = true;
@@ -157,14 +157,14 @@ namespace GRemote
 
 			if (clr == Color.FromArgb(132, 130, 132))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Up;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				UpKey = true;
 			}
 			if (clr == Color.FromArgb(198, 195, 198))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Escape;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				EscKey = true;
@@ -174,7 +174,7 @@ namespace GRemote
 			// by 37.
 			if (clr == Color.FromArgb(255, 0, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Left;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				LeftKey = true;
@@ -182,7 +182,7 @@ namespace GRemote
 
 			if (clr == Color.FromArgb(255, 255, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Enter;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				EnterKey = true;
@@ -191,7 +191,7 @@ namespace GRemote
 
 			if (clr == Color.FromArgb(0, 255, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Right;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				RightKey = true;
@@ -199,7 +199,7 @@ namespace GRemote
 
 			if (clr == Color.FromArgb(255, 0, 132))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.LWin;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				StartKey = true;
@@ -207,7 +207,7 @@ namespace GRemote
 
 			if (clr == Color.FromArgb(132, 255, 255))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.Down;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				DownKey = true;
@@ -217,7 +217,7 @@ namespace GRemote
 			// changes between the two sends.
 			if (clr == Color.FromArgb(0, 0, 255))
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyDown;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
 				MyGSenseUDPPackets[1] = (byte)Keys.LMenu;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				MyGSenseUDPPackets[1] = (byte)Keys.F4;
@@ -267,7 +267,7 @@ namespace GRemote
 			{
 				// Mirrors the key-down from MouseDown with the same two-byte layout, but with type
 				// KeyUp.
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Back;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				BkspcKey = false;
@@ -276,7 +276,7 @@ namespace GRemote
 
 			if (UpKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Up;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				UpKey = false;
@@ -284,7 +284,7 @@ namespace GRemote
 			}
 			if (EscKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Escape;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				EscKey = false;
@@ -293,7 +293,7 @@ namespace GRemote
 
 			if (LeftKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Left;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				LeftKey = false;
@@ -302,7 +302,7 @@ namespace GRemote
 
 			if (EnterKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Enter;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				EnterKey = false;
@@ -311,7 +311,7 @@ namespace GRemote
 
 			if (RightKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Right;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				RightKey = false;
@@ -320,7 +320,7 @@ namespace GRemote
 
 			if (StartKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.LWin;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				StartKey = false;
@@ -329,7 +329,7 @@ namespace GRemote
 
 			if (DownKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.Down;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				DownKey = false;
@@ -339,7 +339,7 @@ namespace GRemote
 			if (CloseKey == true)
 			{
 				// F4 is released before Alt, the reverse of the press order.
-				MyGSenseUDPPackets[0] = (byte)InfoType.KeyUp;
+				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
 				MyGSenseUDPPackets[1] = (byte)Keys.F4;
 				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
 				MyGSenseUDPPackets[1] = (byte)Keys.LMenu;

@@ -11,7 +11,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
-using GRemote.Sensors;
+using Sensors;
 
 
 namespace GRemote
@@ -23,8 +23,8 @@ namespace GRemote
 
         GRemote ParentForm;
 
-        Image ImgGRace = new Bitmap(GRemote.Resources.Images.GRace);
-        Bitmap ImgGRaceMask = new Bitmap(GRemote.Resources.Images.GRace_mask);
+        Image ImgGRace = new Bitmap(global::GRemote.Resources.Images.GRace);
+        Bitmap ImgGRaceMask = new Bitmap(global::GRemote.Resources.Images.GRace_mask);
 
         Rectangle ImgGRaceContainer;
 
@@ -105,7 +105,7 @@ namespace GRemote
         {
             // Same lookup as the mouse: coordinates divided by MaskDiv pick the mask colour that
             // identifies the button.
-            Color pixel = ImgGRaceMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
+            MaskColor pixel = ImgGRaceMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
             // 11 means no button; it lies outside the 0-6 range that the buttons array covers.
             byte key_num = 11;
 

@@ -2,7 +2,6 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using System.Net.Sockets;
-using Microsoft.WindowsMobile.Status;
 using GRemote.Resources;
 
 namespace GRemote
@@ -20,7 +19,8 @@ namespace GRemote
 		GPad,
 		GMedia,
 		Touchpad,
-		Mouse
+		Mouse,
+		GRace
 	}
 
 	public enum tTimerState

@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Net;
 using System.Drawing.Imaging;
 using System.Net.Sockets;
-using Microsoft.WindowsMobile.Status;
 using Microsoft.Win32;
 
 namespace GRemote
@@ -41,11 +40,11 @@ namespace GRemote
         KeyPress,
         TouchPadMove,
         TouchPadUp,
-        TouchPadDown
+        TouchPadDown,
+        AuthReq = 21,
+        AuthAck,
+        AuthRej = 24
     }
 
-    public delegate void UDPReciveEventHandler(object sender, EventArgs e);
-
-    public delegate void delegateOnTimerCallback();
 
 }

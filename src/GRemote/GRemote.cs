@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Net.Sockets;
 using System.Net;
 using Microsoft.WindowsCE.Forms;
-using Microsoft.WindowsMobile.Status;
 
 namespace GRemote
 {
@@ -84,7 +83,7 @@ namespace GRemote
 
 		public void MouseDown( MouseEventArgs e )
 		{
-			Color pix = ImgGCenterMask.GetPixel( e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv );
+			MaskColor pix = ImgGCenterMask.GetPixel( e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv );
 
 			if ( pix != Color.White )
 				ParentForm.VibraBlink();

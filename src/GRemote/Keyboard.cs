@@ -62,7 +62,7 @@ namespace GRemote
         /// which dereferences it.
         /// </summary>
         public Microsoft.WindowsCE.Forms.InputPanel SIP; //keyboard
-        public Sockets.tUDPSender UDP; //UDP sender class - manages socket and sending of datagrams
+        public tUDPSender UDP; //UDP sender class - manages socket and sending of datagrams
 
         /// <summary>
         /// One-shot or latched state of each modifier or key; Tab, Del and Esc only ever go Rel →
@@ -103,7 +103,7 @@ namespace GRemote
 
         GRemote ParentForm;
 
-        public Keyboard(GRemote parentform, Sockets.tUDPSender udp)
+        public Keyboard(GRemote parentform, tUDPSender udp)
         {
             // All three source rectangles start at the origin, so whole images are drawn.
             ImgKbdContainer = new Rectangle(0, 0, ImgKbd.Width, ImgKbd.Height);
@@ -155,7 +155,7 @@ namespace GRemote
             // MaskDiv times smaller than the screen; a tap at (200, 300) with MaskDiv 2 reads mask
             // pixel (100, 150). The following check gives vibration feedback for any colored area
             // except the touchpad, the wheel and plain white.
-            Color tmpMouseColor = ImgKbdMask.GetPixel(e.X/ParentForm.Res.MaskDiv, e.Y/ParentForm.Res.MaskDiv); //simple - we set bitmap with same size as keyboard - but with colored areas - 
+            MaskColor tmpMouseColor = ImgKbdMask.GetPixel(e.X/ParentForm.Res.MaskDiv, e.Y/ParentForm.Res.MaskDiv); //simple - we set bitmap with same size as keyboard - but with colored areas - 
                                                      //where color is i.e. Red is close SIP button. And then is only neccessary get colorpixel at specified position and do rest accordingly.
 
             Byte[] b = new Byte[5];

@@ -59,7 +59,7 @@ namespace GRemote
         }
         public void MouseDown(System.Windows.Forms.MouseEventArgs e)
         {
-            Color b;
+            MaskColor b;
             b = ImgTpadMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
             byte[] buffer = new byte[5];
             if ((b != Color.White) && (b != Color.Black)) ParentForm.VibraBlink();

@@ -17,6 +17,8 @@ namespace GRemote
 	public class UDPReciver
 	{
 		public event UDPReciveEventHandler ReciveEvent;
+		// Fired on the receive thread for every datagram.
+		public event ReceivedHandler OnDataReceived;
 
 		Socket Socket;
         EndPoint LocalEP;
@@ -26,6 +28,11 @@ namespace GRemote
 		public Form parentForm;
 
 		public string[] Servers = new string[100];
+
+		public bool Listening
+		{
+			get { return this.ReciveThread != null; }
+		}
 
 		protected virtual void OnRecive(EventArgs e)
 		{
@@ -58,7 +65,20 @@ namespace GRemote
             { 
 				// ReceiveFrom overwrites LocalEP with the sender's address, which is read back
 				// below to get the server IP.
-				int Len = this.Socket.ReceiveFrom(  BReciv, ref this.LocalEP);
+				int Len;
+				try
+				{
+					Len = this.Socket.ReceiveFrom(  BReciv, ref this.LocalEP);
+				}
+				catch (SocketException) { return; }
+				catch (ObjectDisposedException) { return; }
+				ReceivedHandler Received = OnDataReceived;
+				if (Received != null)
+				{
+					byte[] Data = new byte[Len];
+					Array.Copy(BReciv, Data, Len);
+					Received(this, new ReceivedEventArgs(Data, Len, this.LocalEP.Create(this.LocalEP.Serialize())));
+				}
                 if (BReciv[0] == System.Convert.ToByte(FType.EchoSearchRes))
 				{
 					string IpOfServer = LocalEP.ToString();
@@ -86,7 +106,8 @@ namespace GRemote
 					}
 
 					// trzeba odpali w innym watku event reciv
-					this.parentForm.BeginInvoke(new DelegateThreadRecive(this.OnReciveMainThread));
+					if (this.parentForm != null)
+						this.parentForm.BeginInvoke(new DelegateThreadRecive(this.OnReciveMainThread));
 				}
             }
 		}
@@ -112,6 +133,7 @@ namespace GRemote
 		{
 			if(this.ReciveThread != null)
 					this.ReciveThread.Abort();
+			this.ReciveThread = null;
 			if(this.Socket != null)
 				this.Socket.Close();
 		}

@@ -3,33 +3,6 @@ using System;
 namespace GRemote
 {
 	/// <summary>
-	/// Flag bits for dmFields; only the fields whose bits are set are read by the display driver.
-	/// </summary>
-	public enum DM_Fields
-	{
-		DM_BITSPERPEL       = 0x00040000,
-		DM_PELSWIDTH        = 0x00080000,
-		DM_PELSHEIGHT       = 0x00100000,
-		DM_DISPLAYFREQUENCY = 0x00400000,
-		DM_DISPLAYORIENTATION = 0x00800000, 
-	}
-
-	/// <summary>
-	/// Display rotation codes for dmDisplayOrientation, in steps of 90 degrees.
-	/// </summary>
-	public enum DMD
-	{
-		DMDO_0 = 0x0,
-		DMDO_90 = 0x1,
-		DMDO_180 = 0x2,
-		DMDO_270 = 0x3,
-	}
-	public enum DM_Orient
-	{
-		DMORIENT_PORTRAIT = 1,
-		DMORIENT_LANDSCAPE = 2
-	}
-	/// <summary>
 	/// Summary description for devicemodeW.
 	/// sometimes in c++ developers use this struct in unsage block
 	/// 

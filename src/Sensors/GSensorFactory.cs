@@ -5,7 +5,6 @@
  */
 using System;
 using Sensors;
-using Microsoft.WindowsMobile.Status;
 
 namespace Sensors {	
 

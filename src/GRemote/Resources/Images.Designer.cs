@@ -73,6 +73,13 @@ namespace GRemote.Resources {
             }
         }
         
+        internal static System.Drawing.Bitmap GCenter_grace {
+            get {
+                object obj = ResourceManager.GetObject("GCenter_grace", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
         internal static System.Drawing.Bitmap GCenter_keyboard {
             get {
                 object obj = ResourceManager.GetObject("GCenter_keyboard", resourceCulture);
@@ -209,6 +216,20 @@ namespace GRemote.Resources {
         internal static System.Drawing.Bitmap GPad_mouse {
             get {
                 object obj = ResourceManager.GetObject("GPad_mouse", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap GRace {
+            get {
+                object obj = ResourceManager.GetObject("GRace", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        internal static System.Drawing.Bitmap GRace_mask {
+            get {
+                object obj = ResourceManager.GetObject("GRace_mask", resourceCulture);
                 return ((System.Drawing.Bitmap)(obj));
             }
         }
