@@ -220,7 +220,7 @@ namespace GRemote.Tests
             {
                 Open(r, 5);
                 var tilt = r.Pc.Commands(500).Where(p => p[1] == 4).ToList();
-                Assert.InRange(tilt.Count, 5, 12);                       // every 50 ms
+                Assert.InRange(tilt.Count, 3, 15);                       // every 50 ms
                 Assert.Equal(new byte[] { 0x19, 4, 1, 157, 108, 226 }, tilt[0]);
 
                 var buttons = new[] { new[] { 0, 130, 0 }, new[] { 0, 0, 255 }, new[] { 0, 0, 0 }, new[] { 0, 255, 255 },

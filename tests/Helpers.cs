@@ -168,6 +168,7 @@ namespace GRemote.Tests
             Environment.SetEnvironmentVariable("GREMOTE_TILT", sensor ? Tilt : null);
             Form = new GRemote("127.0.0.1", Pc.Port, "secret", false);
             Form.ParentForm = new Welcome();
+            Form.Handle.ToString();   // as when Welcome shows it: packets are handled on its thread
             Boxes.Clear();
             Ui.Pump(300);
         }
@@ -176,7 +177,8 @@ namespace GRemote.Tests
 
         public void Dispose()
         {
-            Form.UDPRec.StopListen();
+            Ui.Call(Form, "OnDeactivate", EventArgs.Empty);   // leaves: timers and listening stop
+            Form.ParentForm.Dispose();
             Form.Dispose();
             Pc.Dispose();
         }
@@ -184,7 +186,7 @@ namespace GRemote.Tests
 
     // Two network namespaces with the server stand-in in the PC's, made by stubs/netns; a test
     // thread enters the phone's to make its sockets there.
-    class Network : IDisposable
+    public class Network : IDisposable
     {
         public static readonly string Root = FindRoot();
         public readonly List<string> ServerOut = new List<string>();

@@ -228,7 +228,7 @@ namespace GRemote
 			Password = passwd;
 
 			UDPRec.AddressIP    = System.Net.IPAddress.Any;
-			UDPRec.OnDataReceived += new ReceivedHandler( this.OnUDPRecive );
+			UDPRec.OnDataReceived += new ReceivedHandler( this.OnUDPReciveThread );
 			UDPRec.StartListen( );
 
 			if ( LoadWelcome == true )
@@ -301,6 +301,13 @@ namespace GRemote
 				}
 				break;
 			}
+		}
+
+		// Packets come on the receive thread; they are handled on the form's thread, which shows
+		// the message boxes and hides the form.
+		private void OnUDPReciveThread( object sender, ReceivedEventArgs e )
+		{
+			this.BeginInvoke( new ReceivedHandler( this.OnUDPRecive ), new object[] { sender, e } );
 		}
 
 		// Procedura obsluguje wszystkie nadchodzace pakiety, uwaga

@@ -275,6 +275,7 @@ namespace GRemote
 				key.SetValue("IP"+i.ToString(),((sProfile)TabProfiles[i]).IP);
 				key.SetValue("Password"+i.ToString(),((sProfile)TabProfiles[i]).Pass);
 			}
+			key.DeleteValue("IP"+TabProfiles.Count.ToString(),false); // a removed profile's old last entry ends the list
 			Cancel_Click(sender,e);
 			ParentForm.ProfilesLoad();
 		}
