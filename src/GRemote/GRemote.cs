@@ -304,10 +304,10 @@ namespace GRemote
 		}
 
 		// Packets come on the receive thread; they are handled on the form's thread, which shows
-		// the message boxes and hides the form.
+		// the message boxes and hides the form, while the receive thread waits.
 		private void OnUDPReciveThread( object sender, ReceivedEventArgs e )
 		{
-			this.BeginInvoke( new ReceivedHandler( this.OnUDPRecive ), new object[] { sender, e } );
+			this.Invoke( new ReceivedHandler( this.OnUDPRecive ), new object[] { sender, e } );
 		}
 
 		// Procedura obsluguje wszystkie nadchodzace pakiety, uwaga
