@@ -217,6 +217,11 @@ namespace GRemote.Tests
             lock (ServerOut) return ServerOut.Exists(l => l.Contains(text));
         }
 
+        public int Count(string text)
+        {
+            lock (ServerOut) return ServerOut.FindAll(l => l.Contains(text)).Count;
+        }
+
         // Moves the calling thread into a namespace until the result is disposed.
         public static IDisposable Enter(string ns)
         {

@@ -67,6 +67,8 @@ namespace GRemote.Tests
                 go();
                 Assert.True(Ui.Pump(3000, () => Boxes.Has("Authorization fail!!!") && !remote.Visible));
                 Assert.True(net.Printed("wrong password, rejected"));
+                int answers = net.Count("AuthAnswer");   // one box; no more pings or answers
+                Assert.False(Ui.Pump(3000, () => net.Count("AuthAnswer") > answers));
 
                 combo.SelectedIndex = 2;
                 go();

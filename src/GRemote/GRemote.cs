@@ -350,6 +350,9 @@ namespace GRemote
 			// Odpowiedz serwera: polaczenie odrzucone
 			else if ( buff[0] == Convert.ToByte( FType.AuthRej ) )
 			{
+				// Pings and listening stop before the box, as leaving the form stops them.
+				Timer.Enabled = false;
+				UDPRec.StopListen( );
 				MessageBox.Show( "Authorization fail!!!", "Error" );
 				CommTimer.Stop();
 

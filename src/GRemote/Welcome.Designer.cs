@@ -98,6 +98,7 @@ namespace GRemote
             // 
             // ProfilesCombo
             // 
+            this.ProfilesCombo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
             this.ProfilesCombo.Font = new System.Drawing.Font("Tahoma", 10F, System.Drawing.FontStyle.Bold);
             this.ProfilesCombo.Location = new System.Drawing.Point(17, 90);
             this.ProfilesCombo.Name = "ProfilesCombo";
