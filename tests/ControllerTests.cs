@@ -268,6 +268,10 @@ namespace GRemote.Tests
                 Ui.Down(r.Form, new Point(200, 200));
                 Ui.Move(r.Form, new Point(200 + r.Form.Width / 6, 200));
                 Assert.Equal(new byte[] { 18, 128 + 20, 128 }, r.Pc.Commands().Last().Take(3));
+
+                r.Form.WindowState = FormWindowState.Normal;            // turned by hand: Keyboard, input panel
+                r.Form.Size = new Size(640, 480);
+                Assert.True(Ui.Pump(1000, () => r.Selected == tSelectedControler.Keyboard && Ui.Get<Microsoft.WindowsCE.Forms.InputPanel>(r.Form, "SIP").Enabled));
             }
         }
 

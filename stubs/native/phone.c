@@ -67,6 +67,8 @@ int ChangeDisplaySettingsEx(const uint16_t *device, const uint8_t *devmode, void
     uint32_t o;
     memcpy(&o, devmode + 188, 4);
     fprintf(stderr, "ChangeDisplaySettingsEx orientation %d\n", o == 4 ? 270 : (int)o * 90);
+    /* Turns the screen of stubs/phone; where it cannot turn, nothing changes. */
+    system(o == 1 || o == 4 ? "xrandr -s 640x480 >/dev/null 2>&1" : "xrandr -s 480x640 >/dev/null 2>&1");
     return 0;
 }
 
