@@ -53,12 +53,23 @@ namespace GRemote.Tests
                     Ui.Call(w, "GoBtn_Click", w, EventArgs.Empty);
                     Ui.Call(w.gremote, "OnActivated", EventArgs.Empty);
                 };
+                combo.SelectedIndex = 2;   // no server there, then the same form goes to the PC
                 go();
                 var remote = w.gremote;
+                Assert.False(Ui.Pump(9000, () => Boxes.Has("Connection timeout!!!")));
+                Assert.True(Ui.Pump(3000, () => Boxes.Has("Connection timeout!!!") && !remote.Visible));
+                Assert.True(w.Visible);
+                Ui.Call(remote, "OnDeactivate", EventArgs.Empty);
+
+                combo.SelectedIndex = 0;
+                go();
                 var authTimer = Ui.Get<Timer>(remote.CommTimer, "timer");
                 Assert.True(Ui.Pump(3000, () => net.Printed("10.56.0.2: authorised") && !authTimer.Enabled));
                 Assert.True(Ui.Pump(2500, () => net.Printed("10.56.0.2: EchoPing")));
                 Assert.True(Ui.Pump(2000, () => net.Printed("sent setting IbmTP = 1") && !remote.NormalTouchpad));
+                remote.ChangeControler(tSelectedControler.GPad);
+                Ui.Call(remote, "GRemote_KeyDown", remote, new KeyEventArgs(Keys.Up));
+                Assert.True(Ui.Pump(2000, () => net.Printed("10.56.0.2: KeyDown key 38")));
                 Ui.Call(remote, "OnDeactivate", EventArgs.Empty);
                 Assert.True(Ui.Pump(2000, () => net.Printed("10.56.0.2: Logout")));
                 Assert.True(w.Visible);
@@ -69,12 +80,6 @@ namespace GRemote.Tests
                 Assert.True(net.Printed("wrong password, rejected"));
                 int answers = net.Count("AuthAnswer");   // one box; no more pings or answers
                 Assert.False(Ui.Pump(3000, () => net.Count("AuthAnswer") > answers));
-
-                combo.SelectedIndex = 2;
-                go();
-                Assert.False(Ui.Pump(9000, () => Boxes.Has("Connection timeout!!!")));
-                Assert.True(Ui.Pump(3000, () => Boxes.Has("Connection timeout!!!") && !remote.Visible));
-                Assert.True(w.Visible);
                 Ui.Call(remote, "OnDeactivate", EventArgs.Empty);
                 w.Dispose();
             }

@@ -486,8 +486,13 @@ namespace GRemote
 			Util.SHFullScreen( this.Handle, Util.SHFS.HIDESIPBUTTON | Util.SHFS.HIDESTARTICON );
 			Util.HideTaskbar();
 
+			// Each controller and GComm hold their own copy of UDP, so all follow a new address.
 			if ( UDP.IP != null )
+			{
 				UDP.EP = new System.Net.IPEndPoint( System.Net.IPAddress.Parse( UDP.IP ), UDP.Port );
+				Mouse.UDP = Kbd.UDP = GC.UDP = Gmedia.UDP = Gpad.UDP = Tpad.UDP = Grace.UDP = UDP;
+				GComm.UDP.EP = UDP.EP;
+			}
 
 			Timer.Enabled = true;
 

@@ -25,7 +25,7 @@ namespace GRemote
         Boolean WaitForAck;
 
         cStoper Timer;
-        tUDPSender UDP;
+        public tUDPSender UDP;
 
         /// <summary>
         /// Head is the next slot to fill and Tail the oldest unacknowledged slot. Head == Tail
