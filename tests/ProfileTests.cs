@@ -48,6 +48,10 @@ namespace GRemote.Tests
             Assert.True(Ui.Get<CheckBox>(w, "LoadChb").Checked);
             Assert.True(Ui.Get<Button>(w, "GoBtn").Enabled);
 
+            Store("5", "10.56.0.1", "pc", "secret");              // a default out of range
+            w.ProfilesLoad();
+            Assert.Equal(0, combo.SelectedIndex);
+
             Store(null);
             w.ProfilesLoad();
             Assert.Empty(Items(combo));
@@ -105,6 +109,7 @@ namespace GRemote.Tests
             Assert.Equal(2, Ui.Get<ListBox>(p, "ProfileList").Items.Count);
             Ui.Call(p, "Save_Click", p, EventArgs.Empty);
             Assert.Equal(new[] { "lab(10.56.0.7)", "home(192.168.1.5)" }, Items(combo));
+            Assert.Equal(0, combo.SelectedIndex);                 // the default moved with it
 
             p = Open(w);                                  // Cancel keeps what was saved
             Add(p, "other", "10.0.0.9", "");
@@ -112,6 +117,13 @@ namespace GRemote.Tests
             w.ProfilesLoad();
             Assert.Equal(2, combo.Items.Count);
             Assert.Null(w.profiles);
+
+            p = Open(w);                                  // Remove takes effect at once, the later profiles stay
+            Select(p, "BtRemove_Click", 0);
+            Ui.Call(p, "Cancel_Click", p, EventArgs.Empty);
+            w.ProfilesLoad();
+            Assert.Equal(new[] { "home(192.168.1.5)" }, Items(combo));
+            Assert.Equal(0, combo.SelectedIndex);
             w.Dispose();
         }
 

@@ -47,6 +47,16 @@ namespace GRemote.Tests
                 Assert.Empty(c.Sent(700));
                 c.Export(4);
                 Assert.Equal(new[] { "102,51,1,4" }, c.Sent());
+                c.Import(0x66, 0x33, 1, 9);                                   // a frame from the PC meanwhile
+                Assert.Equal(new[] { "102,34" }, c.Sent(50));
+                Assert.Contains("102,51,1,4", c.Sent(700));                   // 4 is still resent
+                c.Import(0x66, 0x22);
+                c.Sent();
+
+                for (byte b = 10; b < 21; b++) c.Export(b);                   // the ring holds ten
+                var sent = c.Sent(20).ToList();
+                for (int i = 0; i < 10; i++) { c.Import(0x66, 0x22); sent.AddRange(c.Sent(20)); }
+                Assert.Equal(Enumerable.Range(10, 10).Select(b => "102,51,1," + b), sent);
             }
         }
 

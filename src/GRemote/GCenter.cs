@@ -79,6 +79,7 @@ namespace GRemote
       }
       e.Graphics.DrawImage(bmp, 0, 0, ImgGCenterContainer, GraphicsUnit.Pixel);
       gOff.Dispose();
+      imageAttributes.Dispose();
     }
 
     public void MouseDown(MouseEventArgs e)

@@ -62,6 +62,7 @@ namespace GRemote
 			e.Graphics.DrawImage(bmp, 0, 0, ImgGMediaContainer, GraphicsUnit.Pixel);
 			// Composing offscreen and copying once avoids drawing partial frames on screen.
 			gOff.Dispose();
+			imgAttrib.Dispose();
 		}
 
 		/// <summary>

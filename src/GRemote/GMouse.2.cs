@@ -104,6 +104,7 @@ namespace GRemote
 			e.Graphics.DrawImage(this.bmp, 0, 0, ImgGMouseContainer, GraphicsUnit.Pixel);
 			
 			gOff.Dispose();
+			imgAttrib.Dispose();
 		}
 
 		public void MouseDown(MouseEventArgs e)

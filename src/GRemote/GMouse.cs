@@ -159,6 +159,7 @@ namespace GRemote
 
             e.Graphics.DrawImage(bmp, 0, 0, ImgGMouseContainer, GraphicsUnit.Pixel);
             gOff.Dispose();
+            imageAttributes.Dispose();
         }
 
         public void MouseDown(MouseEventArgs e)

@@ -113,6 +113,7 @@ namespace GRemote
 			// The finished frame reaches the form in a single draw.
 			e.Graphics.DrawImage(bmp, 0, 0, ImgGPadContainer, GraphicsUnit.Pixel);
 			gOff.Dispose();
+			imageAttrs1.Dispose();
 		}
 
 		public void MouseDown(MouseEventArgs e)

@@ -99,6 +99,7 @@ namespace GRemote
 
             e.Graphics.DrawImage(bmp, 0, 0, ImgGRaceContainer, GraphicsUnit.Pixel);
             gOff.Dispose();
+            imageAttributes.Dispose();
         }
 
         public void MouseDown(MouseEventArgs e)

@@ -101,6 +101,8 @@ namespace GRemote
       Gmedia = new GMedia(this, UDP);
       Gpad = new GPad(this, UDP);
       Tpad = new Touchpad(this, UDP);
+      if (Mouse.mySensor == null)
+        LastUsedMouse = tSelectedControler.Touchpad;
       Kbd.SIP = SIP;
       SelectedCtrl = tSelectedControler.GCenter;
       TimerState = tTimerState.Idle;
@@ -189,7 +191,7 @@ namespace GRemote
       {
         Menu = null;
         IntPtr foregroundWindow = Util.GetForegroundWindow();
-        Util.SHFullScreen(foregroundWindow, Util.SHFS.HIDESIPBUTTON | Util.SHFS.HIDESTARTICON);
+        Util.SHFullScreen(foregroundWindow, Util.SHFS.SHOWSIPBUTTON | Util.SHFS.SHOWSTARTICON);
         Util.UnhideTaskbar();
       }
       base.OnDeactivate(e);

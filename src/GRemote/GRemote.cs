@@ -79,6 +79,7 @@ namespace GRemote
 
 			e.Graphics.DrawImage( bmp, 0, 0, ImgGCenterContainer, GraphicsUnit.Pixel );
 			gOff.Dispose();
+			attr.Dispose();
 		}
 
 		public void MouseDown( MouseEventArgs e )
@@ -451,7 +452,7 @@ namespace GRemote
 			if ( this.closing == false )
 			{
 				IntPtr h = Util.GetForegroundWindow();
-				Util.SHFullScreen( h, Util.SHFS.HIDESIPBUTTON | Util.SHFS.HIDESTARTICON );
+				Util.SHFullScreen( h, Util.SHFS.SHOWSIPBUTTON | Util.SHFS.SHOWSTARTICON );
 
 				Util.UnhideTaskbar();
 				this.Hide();

@@ -85,6 +85,7 @@ public void OnPaint(PaintEventArgs e)
 	if (MouseKey == true) gOff.DrawImage(ImgMouse, ParentForm.Res.Keyboard[ 6 ].X, ParentForm.Res.Keyboard[ 6 ].Y, this.ImgBMContainer, GraphicsUnit.Pixel);
 	e.Graphics.DrawImage(bmp, 0, 0, ImgKbdContainer, GraphicsUnit.Pixel);
 	gOff.Dispose();	
+	imageAttr.Dispose();
 }
 //---------------------------------------------------------------------------
 public void MouseDown(MouseEventArgs e)

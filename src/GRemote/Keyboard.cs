@@ -147,6 +147,7 @@ namespace GRemote
             // One copy of the finished buffer to the screen.
             e.Graphics.DrawImage(bmp, 0, 0, ImgKbdContainer, GraphicsUnit.Pixel);
             gOff.Dispose();//dispose our graphics off-line
+            imageAttributes.Dispose();
         }
 
         public void MouseDown(MouseEventArgs e)

@@ -275,7 +275,7 @@ namespace GRemote
 				key.SetValue("IP"+i.ToString(),((sProfile)TabProfiles[i]).IP);
 				key.SetValue("Password"+i.ToString(),((sProfile)TabProfiles[i]).Pass);
 			}
-			key.DeleteValue("IP"+TabProfiles.Count.ToString(),false); // a removed profile's old last entry ends the list
+			key.Close();
 			Cancel_Click(sender,e);
 			ParentForm.ProfilesLoad();
 		}
@@ -386,6 +386,7 @@ namespace GRemote
 				}
 				i++;
 			}
+			key.Close();
 			ReloadProfiles();
 		}
 
@@ -429,15 +430,22 @@ namespace GRemote
 		{
 			Microsoft.Win32.RegistryKey key= Microsoft.Win32.Registry.CurrentUser.CreateSubKey("SOFTWARE\\GRemote");
 
-			if(ProfileList.SelectedIndex<0) return;
+			if(ProfileList.SelectedIndex<0) { key.Close(); return; }
 
-			key.DeleteValue("IP"+ProfileList.SelectedIndex.ToString(),false);
-			key.DeleteValue("Name"+ProfileList.SelectedIndex.ToString(),false);
-			key.DeleteValue("Password"+ProfileList.SelectedIndex.ToString(),false);
+			// The stored profiles after the removed one move down, so the list keeps no gap.
+			int i=ProfileList.SelectedIndex;
+			for(;key.GetValue("IP"+(i+1).ToString(),"").ToString()!="";i++)
+				foreach(string v in new string[]{"IP","Name","Password"})
+					key.SetValue(v+i.ToString(),key.GetValue(v+(i+1).ToString(),""));
+			key.DeleteValue("IP"+i.ToString(),false);
+			key.DeleteValue("Name"+i.ToString(),false);
+			key.DeleteValue("Password"+i.ToString(),false);
 			
 			TabProfiles.RemoveAt(ProfileList.SelectedIndex);
-			if(Default>(TabProfiles.Count-1)) 
+			if(Default>(TabProfiles.Count-1) || Default>ProfileList.SelectedIndex) 
 				Default--;
+			key.SetValue("Default",Default.ToString());
+			key.Close();
 			ReloadProfiles();
 		}
 

@@ -61,6 +61,7 @@ public void OnPaint(PaintEventArgs e)
 
 	e.Graphics.DrawImage(bmp, 0, 0, ImgTpadContainer, GraphicsUnit.Pixel);
 	gOff.Dispose();	
+	imageAttr.Dispose();
 }
 //---------------------------------------------------------------------------
 public void MouseDown(MouseEventArgs e)

@@ -56,6 +56,7 @@ namespace GRemote
 
             e.Graphics.DrawImage(bmp, 0, 0, ImgTpadContainer, GraphicsUnit.Pixel);
             gOff.Dispose();
+            azIa.Dispose();
         }
         public void MouseDown(System.Windows.Forms.MouseEventArgs e)
         {

@@ -96,8 +96,8 @@ namespace GRemote
 
             }
 
-            // With no Default value the first profile is selected. A Default that can't be parsed
-            // or is out of range is swallowed by the catch, and the selection stays as it was.
+            // With no Default value the first profile is selected, and so it is when the Default
+            // can't be parsed or is out of range.
             if (k.GetValue("Default", "") == "")
             {
                 if (ProfilesCombo.Items.Count > 0)
@@ -109,7 +109,11 @@ namespace GRemote
                 {
                     ProfilesCombo.SelectedIndex = Int32.Parse(k.GetValue("Default", "-1").ToString());
                 }
-                catch { }
+                catch
+                {
+                    if (ProfilesCombo.Items.Count > 0)
+                        ProfilesCombo.SelectedIndex = 0;
+                }
             }
 
             if (k.GetValue("AutoLoad", "0").ToString() == "1")
@@ -120,6 +124,7 @@ namespace GRemote
             {
                 LoadChb.Checked = false;
             }
+            k.Close();
 
             
             // Go stays disabled when there are no profiles, since GoBtn_Click indexes TabProfiles
@@ -159,6 +164,7 @@ namespace GRemote
                 k.SetValue("AutoLoad", "1");
             else
                 k.SetValue("AutoLoad", "0");
+            k.Close();
         }
 
         private void ProfilesBt_Click(object sender, EventArgs e)

@@ -82,10 +82,10 @@ namespace GRemote
 
         public void Import(Byte[] buff, int len)
         {
-            Timer.Stop();
-            
             if (buff[1] == ACK)
             {
+                // Only an ACK stops the resend; a data frame from the peer leaves it running.
+                Timer.Stop();
                 // An ACK with nothing outstanding is ignored.
                 if (WaitForAck == false)
                     return;
@@ -129,6 +129,10 @@ namespace GRemote
 
         public void Export(byte[] buff, int len)
         {
+            // A full ring (ten frames unacknowledged) takes no more, so none is overwritten.
+            if (WaitForAck && Head == Tail)
+                return;
+
             // E.g. payload {0xAA, 0xBB} with len 2 fills the slot with 0x66, 0x33, 0x02, 0xAA,
             // 0xBB and sets its len to 5.
             CommFifo[Head].buff[0] = GCOMM_HEADER;
