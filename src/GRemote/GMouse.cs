@@ -188,7 +188,7 @@ namespace GRemote
             if (pixel == Color.Black)
             {
                 // Only the first byte is sent; the rest of buff is padding.
-                buff[0] = (byte)1; // keydown - left
+                buff[0] = (byte)FType.LeftBtnPress;
                 UDP.Socket.SendTo(buff, 1, SocketFlags.None, UDP.EP);
 
                 LeftBtnPressed = true;
@@ -201,7 +201,7 @@ namespace GRemote
 
             if (pixel == Color.Lime)
             {
-                buff[0] = (byte)3; // keydown - right
+                buff[0] = (byte)FType.RightBtnPress;
                 UDP.Socket.SendTo(buff, 1, SocketFlags.None, UDP.EP);
 
                 RightBtnPressed = true;
@@ -257,14 +257,14 @@ namespace GRemote
 
             if (LeftBtnPressed)
             {
-                buff[0] = (byte)2; // keyup - left
+                buff[0] = (byte)FType.LeftBtnRel;
                 UDP.Socket.SendTo(buff, 1, SocketFlags.None, UDP.EP);
                 LeftBtnPressed = false;
             }
            
             if (RightBtnPressed)
             {
-                buff[0] = (byte)4; // keyup - right
+                buff[0] = (byte)FType.RightBtnRel;
                 UDP.Socket.SendTo(buff, 1, SocketFlags.None, UDP.EP);
                 RightBtnPressed = false;
             }
@@ -284,7 +284,7 @@ namespace GRemote
             }
 
             // Sent on every release, after any button-up bytes.
-            buff[0] = (byte)6; // mouse up
+            buff[0] = (byte)FType.MouseUp;
             UDP.Socket.SendTo(buff, 1, SocketFlags.None, UDP.EP);
 
         }
@@ -345,12 +345,12 @@ namespace GRemote
                 return;
 
             // Upward drags give positive steps. E.g. ScrollPos 200 and e.Y 140 give diff 60; 60 /
-            // 25 = 2, which is sent as 130 after opcode 9.
+            // 25 = 2, which is sent as 130 after ScrollWheel.
             diff = ScrollPos - e.Y;
             ScrollPos = e.Y;
             diff /= 25;
 
-            buff[0] = 9;
+            buff[0] = (byte)FType.ScrollWheel;
             buff[1] = Convert.ToByte(diff + 128);
             UDP.Socket.SendTo(buff, 2, SocketFlags.None, UDP.EP);
 

@@ -686,7 +686,7 @@ namespace GRemote
 			{
 				case tTimerState.Idle :
 					byte[] buf = new byte[5];
-					buf[0] = 8;
+					buf[0] = (byte)FType.EchoPing;
 					UDP.Socket.SendTo( buf, 1, SocketFlags.None, UDP.EP );
 					break;
 

@@ -184,12 +184,12 @@ namespace GRemote
 
             if (tmpMouseColor == Color.Aqua)
             { //aqua means ctrl key
-                // Tapping Ctrl cycles: first tap sends key-down (12) and marks Pressed, second tap
-                // only latches it as Holded, third tap releases it and sends key-up (13).
+                // Tapping Ctrl cycles: first tap sends KeyDown and marks Pressed, second tap
+                // only latches it as Holded, third tap releases it and sends KeyUp.
                 if (CtrlKey == tKeyState.Rel)
                 {
-                    b[0] = 12;
-                    b[1] = 162;
+                    b[0] = (byte)FType.KeyDown;
+                    b[1] = (byte)Keys.LControlKey;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                     // While Pressed, ReleaseKeys will send the key-up after the next key or char.
                     CtrlKey = tKeyState.Pressed;
@@ -200,8 +200,8 @@ namespace GRemote
                 {
                     // Leaving Holded is the only path that sends the up for a latched Ctrl.
                     CtrlKey = tKeyState.Rel;
-                    b[0] = 13;
-                    b[1] = 162;
+                    b[0] = (byte)FType.KeyUp;
+                    b[1] = (byte)Keys.LControlKey;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 }
 
@@ -211,8 +211,8 @@ namespace GRemote
             { //yellow means alt key
                 if (AltKey == tKeyState.Rel)
                 {
-                    b[0] = 12;
-                    b[1] = 164;
+                    b[0] = (byte)FType.KeyDown;
+                    b[1] = (byte)Keys.LMenu;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                     AltKey = tKeyState.Pressed;
                 }
@@ -221,8 +221,8 @@ namespace GRemote
                 else if (AltKey == tKeyState.Holded)
                 {
                     AltKey = tKeyState.Rel;
-                    b[0] = 13;
-                    b[1] = 164;
+                    b[0] = (byte)FType.KeyUp;
+                    b[1] = (byte)Keys.LMenu;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 }
             }
@@ -230,8 +230,8 @@ namespace GRemote
             // held for as long as the finger is down.
             if (tmpMouseColor == Color.Blue)
             {//blue - tab
-                b[0] = 12;
-                b[1] = 9;
+                b[0] = (byte)FType.KeyDown;
+                b[1] = (byte)Keys.Tab;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 TabKey = tKeyState.Pressed;
                 // A one-shot Ctrl or Alt applies to this key and is then released.
@@ -239,16 +239,16 @@ namespace GRemote
             }
             if (tmpMouseColor == Color.Lime)
             { //lime - del
-                b[0] = 12;
-                b[1] = 46;
+                b[0] = (byte)FType.KeyDown;
+                b[1] = (byte)Keys.Delete;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 DelKey = tKeyState.Pressed;
                 ReleaseKeys();
             }
             if (tmpMouseColor == Color.FromArgb(198, 195, 198))
             { //gray-esc
-                b[0] = 12;
-                b[1] = 27;
+                b[0] = (byte)FType.KeyDown;
+                b[1] = (byte)Keys.Escape;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 EscKey = tKeyState.Pressed;
                 ReleaseKeys();
@@ -267,20 +267,20 @@ namespace GRemote
                 CanMove = true;
                 MoveXPos = e.X;
                 MoveYPos = e.Y;
-                // Code 17 is sent once per touch-down, before any movement datagram.
-                b[0] = 17; //always send first position
+                // TouchPadDown is sent once per touch-down, before any movement datagram.
+                b[0] = (byte)FType.TouchPadDown; //always send first position
                 UDP.Socket.SendTo(b, 1, SocketFlags.None, UDP.EP);
             }
-            // Codes 1 and 3 are button-down; the matching up codes 2 and 4 are sent in MouseUp.
+            // Left and right button-down; the matching button-up is sent in MouseUp.
             if (tmpMouseColor == Color.FromArgb(132, 65, 0))
             { //left click
-                b[0] = 1;
+                b[0] = (byte)FType.LeftBtnPress;
                 UDP.Socket.SendTo(b, 1, SocketFlags.None, UDP.EP);
                 LeftBtnPressed = true;
             }
             if (tmpMouseColor == Color.FromArgb(255, 130, 66))
             { //right click
-                b[0] = 3;
+                b[0] = (byte)FType.RightBtnPress;
                 UDP.Socket.SendTo(b, 1, SocketFlags.None, UDP.EP);
                 RightBtnPressed = true;
             }
@@ -303,8 +303,8 @@ namespace GRemote
             Byte[] b = new Byte[5];
             // Stopped first so the count sent below covers the whole touch.
             ClickStoper.Stop();
-            b[0] = 16;
-            // Code 16 goes out on every touch release, even one that never touched the touchpad;
+            b[0] = (byte)FType.TouchPadUp;
+            // TouchPadUp goes out on every touch release, even one that never touched the touchpad;
             // the cast keeps only the low byte of the count.
             b[1] = (byte)ClickStoper.CoutFromStart;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
@@ -317,22 +317,22 @@ namespace GRemote
 
             if (TabKey == tKeyState.Pressed)
             {
-                b[0] = 13;
-                b[1] = 9;
+                b[0] = (byte)FType.KeyUp;
+                b[1] = (byte)Keys.Tab;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 TabKey = tKeyState.Rel;
             }
             if (DelKey == tKeyState.Pressed)
             {
-                b[0] = 13;
-                b[1] = 46;
+                b[0] = (byte)FType.KeyUp;
+                b[1] = (byte)Keys.Delete;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 DelKey = tKeyState.Rel;
             }
             if (EscKey == tKeyState.Pressed)
             {
-                b[0] = 13;
-                b[1] = 27;
+                b[0] = (byte)FType.KeyUp;
+                b[1] = (byte)Keys.Escape;
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 EscKey = tKeyState.Rel;
             }
@@ -355,13 +355,13 @@ namespace GRemote
             // Button-up for a left or right press started in MouseDown.
             if (LeftBtnPressed)
             {
-                b[0] = 2;
+                b[0] = (byte)FType.LeftBtnRel;
                 UDP.Socket.SendTo(b, 1, SocketFlags.None, UDP.EP);
                 LeftBtnPressed = false;
             }
             if (RightBtnPressed)
             {
-                b[0] = 4;
+                b[0] = (byte)FType.RightBtnRel;
                 UDP.Socket.SendTo(b, 1, SocketFlags.None, UDP.EP);
                 RightBtnPressed = false;
             }
@@ -392,7 +392,7 @@ namespace GRemote
                 // Each 25 px is one step, e.g. ScrollPos 200 and e.Y 140: 60 / 25 = 2, sent as
                 // 130; 128 is the zero point of the byte.
                 xMoveDistance = xMoveDistance / 25;
-                b[0] = 9; //rolling mouse
+                b[0] = (byte)FType.ScrollWheel; //rolling mouse
                 b[1] = Convert.ToByte(xMoveDistance + 128);
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
             }
@@ -416,7 +416,7 @@ namespace GRemote
                         return; //we don't send nothing
                     MoveXPos = e.X; //we use distance also as new position
                     MoveYPos = e.Y;
-                    b[0] = 15;
+                    b[0] = (byte)FType.TouchPadMove;
                     try
                     {
                         // Convert.ToByte throws outside 0..255, so a delta beyond about ±128 units
@@ -524,7 +524,7 @@ namespace GRemote
         }
 
         /// <summary>
-        /// Sends key-down (12) with the key code's low byte for non-char keys and records that a
+        /// Sends KeyDown with the key code's low byte for non-char keys and records that a
         /// down was sent.
         /// </summary>
         public void KeyDown(KeyEventArgs e)
@@ -532,7 +532,7 @@ namespace GRemote
             Byte[] b = new Byte[5];
             //If char is pressed - we don't send it now
             if (IsChar(e)) return;
-            b[0] = 12;//key down
+            b[0] = (byte)FType.KeyDown;
             b[1] = (Byte)e.KeyCode;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
             KeyWasDown = true;
@@ -549,7 +549,7 @@ namespace GRemote
             if (IsChar(e)) return;
             // An up without a sent down is dropped, so the PC never receives a stray release.
             if (KeyWasDown==false) return;
-            b[0] = 13;//key up
+            b[0] = (byte)FType.KeyUp;
             b[1] = (Byte)e.KeyCode;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
             // After the key is released, one-shot Ctrl or Alt from the on-screen keys are released
@@ -559,14 +559,14 @@ namespace GRemote
         }
 
         /// <summary>
-        /// Sends the typed character as code 14 with its low byte, for any key press the form
+        /// Sends the typed character as KeyPress with its low byte, for any key press the form
         /// reports, then releases one-shot modifiers.
         /// </summary>
         public void KeyPress(KeyPressEventArgs e)
         {
             Byte[] b = new Byte[5];
             //If char is pressed - we send also char - and release all pressed keys - not released by soft
-            b[0] = 14;//keychar
+            b[0] = (byte)FType.KeyPress;
             // Characters above 255 keep only their low byte.
             b[1] = (Byte)e.KeyChar;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
@@ -587,15 +587,15 @@ namespace GRemote
                 if (AltKey == tKeyState.Pressed)
                 {
                     AltKey = tKeyState.Rel;
-                    b[0] = 13;
-                    b[1] = 18;
+                    b[0] = (byte)FType.KeyUp;
+                    b[1] = (byte)Keys.Menu;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 }
                 if (CtrlKey == tKeyState.Pressed)
                 {
                     CtrlKey = tKeyState.Rel;
-                    b[0] = 13;
-                    b[1] = 162;
+                    b[0] = (byte)FType.KeyUp;
+                    b[1] = (byte)Keys.LControlKey;
                     UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
                 }
                 // Repaints so the modifier overlay disappears.
@@ -611,16 +611,16 @@ namespace GRemote
         {
             //here we release all - alt,ctrl etc keybard keys
             Byte[] b = new Byte[5];
-            // One buffer is reused: code 13 stays in byte 0 and only the key code in byte 1
+            // One buffer is reused: KeyUp stays in byte 0 and only the key code in byte 1
             // changes between sends.
-            b[0] = 13;
-            b[1] = 18;
+            b[0] = (byte)FType.KeyUp;
+            b[1] = (byte)Keys.Menu;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
-            b[1] = 162;
+            b[1] = (byte)Keys.LControlKey;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
-            b[1] = 9;
+            b[1] = (byte)Keys.Tab;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
-            b[1] = 46;
+            b[1] = (byte)Keys.Delete;
             UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
             AltKey = tKeyState.Rel;
             DelKey = tKeyState.Rel;

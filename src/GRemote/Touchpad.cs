@@ -69,13 +69,13 @@ namespace GRemote
 
             if (b == Color.Red)
             {
-                buffer[0] = 1;
+                buffer[0] = (byte)FType.LeftBtnPress;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
                 LeftBtnPressed = true;
             }
             if (b == Color.Yellow)
             {
-                buffer[0] = 3;
+                buffer[0] = (byte)FType.RightBtnPress;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
                 RightBtnPressed = true;
             }
@@ -92,7 +92,7 @@ namespace GRemote
                 MoveXPos = e.X;
                 MoveYPos = e.Y;
             }
-            buffer[0] = 17;
+            buffer[0] = (byte)FType.TouchPadDown;
             UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
             ParentForm.Invalidate();
         }
@@ -103,7 +103,7 @@ namespace GRemote
             CanScroll = false;
             if (!LeftBtnDown)
             {
-                buffer[0] = 16;
+                buffer[0] = (byte)FType.TouchPadUp;
                 buffer[1] = (byte)ClickStoper.CoutFromStart;
                 UDP.Socket.SendTo(buffer, 2, System.Net.Sockets.SocketFlags.None, UDP.EP);
             }
@@ -120,13 +120,13 @@ namespace GRemote
             }
             if (LeftBtnPressed)
             {
-                buffer[0] = 2;
+                buffer[0] = (byte)FType.LeftBtnRel;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
                 LeftBtnPressed = false;
             }
             if (RightBtnPressed)
             {
-                buffer[0] = 4;
+                buffer[0] = (byte)FType.RightBtnRel;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
                 RightBtnPressed = false;
             }
@@ -140,7 +140,7 @@ namespace GRemote
                 ScrollPos = e.Y;
                 ile = ile / 25;
                 byte[] buffer = new byte[5];
-                buffer[0] = 9;
+                buffer[0] = (byte)FType.ScrollWheel;
                 buffer[1] = Convert.ToByte(ile + 128);
                 UDP.Socket.SendTo(buffer, 2, System.Net.Sockets.SocketFlags.None, UDP.EP);
             }
@@ -158,7 +158,7 @@ namespace GRemote
                     if ((x == 0) && (y == 0)) return;
                     MoveXPos = e.X;
                     MoveYPos = e.Y;
-                    buffer[0] = 15;//normal move
+                    buffer[0] = (byte)FType.TouchPadMove;//normal move
                     try
                     {
                         buffer[1] = Convert.ToByte(x + 128);
@@ -205,7 +205,7 @@ namespace GRemote
             {
                 LeftBtnDown = true;
                 byte[] buffer = new byte[5];
-                buffer[0] = 1;
+                buffer[0] = (byte)FType.LeftBtnPress;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
             }
         }
@@ -215,7 +215,7 @@ namespace GRemote
             {
                 LeftBtnDown = false;
                 byte[] buffer = new byte[5];
-                buffer[0] = 2;
+                buffer[0] = (byte)FType.LeftBtnRel;
                 UDP.Socket.SendTo(buffer, 1, System.Net.Sockets.SocketFlags.None, UDP.EP);
             }
         }
