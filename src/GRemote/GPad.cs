@@ -87,14 +87,14 @@ namespace GRemote
 		public void OnPaint(PaintEventArgs e)
 		{
 
-			ImageAttributes imageAttrs1 = new ImageAttributes();
+			ImageAttributes imageAttributes = new ImageAttributes();
 			// Low and high keys are the same magenta, so exactly that colour in the pad image
 			// stays transparent.
-			imageAttrs1.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+			imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
 
 			// A new Graphics on the buffer for every paint, disposed at the end of this method.
 			gOff = Graphics.FromImage(bmp);
-			gOff.DrawImage(ImgGPad, ImgGPadContainer, 0, 0, ImgGPad.Width, ImgGPad.Height, GraphicsUnit.Pixel, imageAttrs1);
+			gOff.DrawImage(ImgGPad, ImgGPadContainer, 0, 0, ImgGPad.Width, ImgGPad.Height, GraphicsUnit.Pixel, imageAttributes);
 			
 			// Overlay positions come from ParentForm.Res.GPad, entries 0 to 3 for back, media,
 			// keyboard and mouse; config.cs's 480x640 table puts entry 1 at (128, 578).
@@ -113,7 +113,7 @@ namespace GRemote
 			// The finished frame reaches the form in a single draw.
 			e.Graphics.DrawImage(bmp, 0, 0, ImgGPadContainer, GraphicsUnit.Pixel);
 			gOff.Dispose();
-			imageAttrs1.Dispose();
+			imageAttributes.Dispose();
 		}
 
 		public void MouseDown(MouseEventArgs e)
@@ -121,7 +121,7 @@ namespace GRemote
 			MaskColor clr;
 			// Five bytes are allocated, but each SendTo below sends only the first two: message
 			// type, then key code.
-			byte[] MyGSenseUDPPackets = new byte[5];
+			byte[] buffer = new byte[5];
 			
 			// Integer division maps the touch to mask coordinates; with MaskDiv 4 a touch at (200,
 			// 600) reads mask pixel (50, 150).
@@ -150,24 +150,24 @@ namespace GRemote
 			// sends the key-up.
 			if (clr == Color.Black)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Back;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Back;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				BkspcKey = true;
 			}
 
 			if (clr == Color.FromArgb(132, 130, 132))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Up;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Up;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				UpKey = true;
 			}
 			if (clr == Color.FromArgb(198, 195, 198))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Escape;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Escape;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				EscKey = true;
 			}
 	
@@ -175,42 +175,42 @@ namespace GRemote
 			// by 37.
 			if (clr == Color.FromArgb(255, 0, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Left;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Left;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				LeftKey = true;
 			}
 
 			if (clr == Color.FromArgb(255, 255, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Enter;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Enter;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				EnterKey = true;
 
 			}
 
 			if (clr == Color.FromArgb(0, 255, 0))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Right;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Right;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				RightKey = true;
 			}
 
 			if (clr == Color.FromArgb(255, 0, 132))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.LWin;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.LWin;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				StartKey = true;
 			}
 
 			if (clr == Color.FromArgb(132, 255, 255))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.Down;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.Down;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				DownKey = true;
 			}
 
@@ -218,11 +218,11 @@ namespace GRemote
 			// changes between the two sends.
 			if (clr == Color.FromArgb(0, 0, 255))
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyDown;
-				MyGSenseUDPPackets[1] = (byte)Keys.LMenu;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
-				MyGSenseUDPPackets[1] = (byte)Keys.F4;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyDown;
+				buffer[1] = (byte)Keys.LMenu;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
+				buffer[1] = (byte)Keys.F4;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				CloseKey = true;
 			}
 			
@@ -237,7 +237,7 @@ namespace GRemote
 		/// </summary>
 		public void MouseUp(MouseEventArgs e)
 		{
-			byte[] MyGSenseUDPPackets = new byte[5];
+			byte[] buffer = new byte[5];
 
 			if (BackKey == true)
 			{
@@ -268,71 +268,71 @@ namespace GRemote
 			{
 				// Mirrors the key-down from MouseDown with the same two-byte layout, but with type
 				// KeyUp.
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Back;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Back;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				BkspcKey = false;
 				return;
 			}
 
 			if (UpKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Up;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Up;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				UpKey = false;
 				return;
 			}
 			if (EscKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Escape;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Escape;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				EscKey = false;
 				return;
 			}
 
 			if (LeftKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Left;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Left;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				LeftKey = false;
 				return;
 			}
 
 			if (EnterKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Enter;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Enter;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				EnterKey = false;
 				return;
 			}
 
 			if (RightKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Right;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Right;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				RightKey = false;
 				return;
 			}
 
 			if (StartKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.LWin;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.LWin;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				StartKey = false;
 				return;
 			}
 
 			if (DownKey == true)
 			{
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.Down;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.Down;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				DownKey = false;
 				return;
 			}
@@ -340,11 +340,11 @@ namespace GRemote
 			if (CloseKey == true)
 			{
 				// F4 is released before Alt, the reverse of the press order.
-				MyGSenseUDPPackets[0] = (byte)FType.KeyUp;
-				MyGSenseUDPPackets[1] = (byte)Keys.F4;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
-				MyGSenseUDPPackets[1] = (byte)Keys.LMenu;
-				UDP.Socket.SendTo(MyGSenseUDPPackets, 2, SocketFlags.None, UDP.EP);
+				buffer[0] = (byte)FType.KeyUp;
+				buffer[1] = (byte)Keys.F4;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
+				buffer[1] = (byte)Keys.LMenu;
+				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				CloseKey = false;
 				return;
 			}

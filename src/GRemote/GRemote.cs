@@ -263,8 +263,7 @@ namespace GRemote
 		// zwracanych przez serwer.
 		private void OnGCommRecive( byte[] buff, int len )
 		{
-			FConfig get = ( FConfig )buff[0];
-			switch ( get )
+			switch ( ( FConfig )buff[0] )
 			{
 				case FConfig.KeyboardAuto :
 				{

@@ -377,7 +377,7 @@ namespace GRemote
         /// </summary>
         public void MouseMove(MouseEventArgs e)
         {
-            int xMoveDistance;
+            int yMoveDistance;
             Byte[] b = new Byte[5];
 
             if (CanScroll)
@@ -387,13 +387,13 @@ namespace GRemote
                 if (Math.Abs(e.Y - ScrollPos) < 50)
                     return; //sensor i way too high - scroll ball is little bit shifted - we don't paass it
                 // Upward drag gives a positive distance.
-                xMoveDistance = ScrollPos - e.Y;
+                yMoveDistance = ScrollPos - e.Y;
                 ScrollPos = e.Y; //we use distance also as new position - it can work as user shey - under some threshold - don't shift scrollball
                 // Each 25 px is one step, e.g. ScrollPos 200 and e.Y 140: 60 / 25 = 2, sent as
                 // 130; 128 is the zero point of the byte.
-                xMoveDistance = xMoveDistance / 25;
+                yMoveDistance = yMoveDistance / 25;
                 b[0] = (byte)FType.ScrollWheel; //rolling mouse
-                b[1] = Convert.ToByte(xMoveDistance + 128);
+                b[1] = Convert.ToByte(yMoveDistance + 128);
                 UDP.Socket.SendTo(b, 2, SocketFlags.None, UDP.EP);
             }
         

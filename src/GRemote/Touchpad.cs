@@ -41,10 +41,10 @@ namespace GRemote
 
         public void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
-            System.Drawing.Imaging.ImageAttributes azIa = new System.Drawing.Imaging.ImageAttributes();
-            azIa.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+            System.Drawing.Imaging.ImageAttributes imageAttributes = new System.Drawing.Imaging.ImageAttributes();
+            imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
             gOff = Graphics.FromImage(bmp);
-            gOff.DrawImage(ImgTpad, ImgTpadContainer, 0, 0, ImgTpad.Width, ImgTpad.Height, GraphicsUnit.Pixel, azIa);
+            gOff.DrawImage(ImgTpad, ImgTpadContainer, 0, 0, ImgTpad.Width, ImgTpad.Height, GraphicsUnit.Pixel, imageAttributes);
             if (BackKey)
             {
                 gOff.DrawImage(ImgBack, ParentForm.Res.Touchpad[0].X, ParentForm.Res.Touchpad[0].Y, ImgBtnContainer, GraphicsUnit.Pixel);
@@ -56,7 +56,7 @@ namespace GRemote
 
             e.Graphics.DrawImage(bmp, 0, 0, ImgTpadContainer, GraphicsUnit.Pixel);
             gOff.Dispose();
-            azIa.Dispose();
+            imageAttributes.Dispose();
         }
         public void MouseDown(System.Windows.Forms.MouseEventArgs e)
         {

@@ -152,7 +152,7 @@ namespace GRemote
                 sock.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
                 byte[] data = new byte[1];
                 data[0] = System.Convert.ToByte(FType.EchoSearchQuery);
-                sock.SendTo(data, (EndPoint)IPep);
+                sock.SendTo(data, IPep);
 				
             }
             catch{}

@@ -109,7 +109,7 @@ namespace GRemote
             else
             {
                 Byte[] ack = new Byte[5];
-                Byte[] buffun = new byte[len];
+                Byte[] payload = new byte[len];
                 // A data frame must carry its payload length in byte 2; e.g. a 5-byte frame needs
                 // buff[2] = 2. A frame that doesn't match is dropped without an ACK.
                 if (buff[2] != (len - 3))
@@ -120,9 +120,9 @@ namespace GRemote
                 // The ACK is just the 2-byte header.
                 UDP.Socket.SendTo(ack, 2, SocketFlags.None, UDP.EP);
 
-                Array.Copy(buff, 3, buffun, 0, len-3);
+                Array.Copy(buff, 3, payload, 0, len-3);
                 if (OnRecive != null)
-                    OnRecive(buffun, len - 3);
+                    OnRecive(payload, len - 3);
             }
             return;
         }
