@@ -96,37 +96,37 @@ namespace GRemote
 			// same key code.
 			if (color == Color.FromArgb(0, 255, 255)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 174;
+				buffer[1] = (byte)Keys.VolumeDown;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				VolDownKey = true;
 			};
 			if (color == Color.FromArgb(0, 255, 0)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 178;
+				buffer[1] = (byte)Keys.MediaStop;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				StopKey = true;
 			};
 			if (color == Color.FromArgb(255, 130, 66)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 175;
+				buffer[1] = (byte)Keys.VolumeUp;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				VolUpKey = true;
 			};
 			if (color == Color.FromArgb(132, 130, 132)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 176;
+				buffer[1] = (byte)Keys.MediaNextTrack;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				NextKey = true;
 			};
 			if (color == Color.FromArgb(0, 130, 0)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 177;
+				buffer[1] = (byte)Keys.MediaPreviousTrack;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				PrevKey = true;
 			};
 			if (color == Color.FromArgb(0, 130, 255)) {
 				buffer[0] = (byte)FType.KeyDown;
-				buffer[1] = 179;
+				buffer[1] = (byte)Keys.MediaPlayPause;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				PlayKey = true;
 			};
@@ -162,42 +162,42 @@ namespace GRemote
 			// The key code here must match the one sent in MouseDown for this button.
 			if (VolDownKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 174;
+				buffer[1] = (byte)Keys.VolumeDown;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				VolDownKey = false;
 				return;
 			};
 			if (StopKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 178;
+				buffer[1] = (byte)Keys.MediaStop;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				StopKey = false;
 				return;
 			};
 			if (VolUpKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 175;
+				buffer[1] = (byte)Keys.VolumeUp;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				VolUpKey = false;
 				return;
 			};
 			if (PrevKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 177;
+				buffer[1] = (byte)Keys.MediaPreviousTrack;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				PrevKey = false;
 				return;
 			};
 			if (PlayKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 179;
+				buffer[1] = (byte)Keys.MediaPlayPause;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				PlayKey = false;
 				return;
 			};
 			if (NextKey) {
 				buffer[0] = (byte)FType.KeyUp;
-				buffer[1] = 176;
+				buffer[1] = (byte)Keys.MediaNextTrack;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				NextKey = false;
 				return;
