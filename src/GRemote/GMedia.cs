@@ -39,7 +39,7 @@ namespace GRemote
 		{
 			ImageAttributes imgAttrib = new ImageAttributes();
 			// Magenta pixels in the main image are treated as transparent.
-			imgAttrib.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+			imgAttrib.SetColorKey(Color.Magenta, Color.Magenta);
 			//offscreen drawing
 			gOff = Graphics.FromImage(bmp);
 			//main image
@@ -94,13 +94,13 @@ namespace GRemote
 			
 			// Media buttons send KeyDown at once. Their flag makes MouseUp send KeyUp with the
 			// same key code.
-			if (color == Color.FromArgb(0, 255, 255)) {
+			if (color == Color.Aqua) {
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.VolumeDown;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);
 				VolDownKey = true;
 			};
-			if (color == Color.FromArgb(0, 255, 0)) {
+			if (color == Color.Lime) {
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.MediaStop;
 				UDP.Socket.SendTo(buffer, 2, SocketFlags.None, UDP.EP);

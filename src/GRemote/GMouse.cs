@@ -141,7 +141,7 @@ namespace GRemote
             ImageAttributes imageAttributes = new ImageAttributes();
             // Magenta pixels of the base image become transparent; the overlays below are drawn
             // without this key.
-            imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+            imageAttributes.SetColorKey(Color.Magenta, Color.Magenta);
 
             gOff = Graphics.FromImage(bmp);
             gOff.DrawImage(ImgGMouse, ImgGMouseContainer, 0, 0, ImgGMouse.Width, ImgGMouse.Height, GraphicsUnit.Pixel, imageAttributes);

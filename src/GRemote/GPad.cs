@@ -90,7 +90,7 @@ namespace GRemote
 			ImageAttributes imageAttributes = new ImageAttributes();
 			// Low and high keys are the same magenta, so exactly that colour in the pad image
 			// stays transparent.
-			imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+			imageAttributes.SetColorKey(Color.Magenta, Color.Magenta);
 
 			// A new Graphics on the buffer for every paint, disposed at the end of this method.
 			gOff = Graphics.FromImage(bmp);
@@ -173,7 +173,7 @@ namespace GRemote
 	
 			// Keys.Left has the value 37, so this datagram carries the KeyDown type byte followed
 			// by 37.
-			if (clr == Color.FromArgb(255, 0, 0))
+			if (clr == Color.Red)
 			{
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.Left;
@@ -181,7 +181,7 @@ namespace GRemote
 				LeftKey = true;
 			}
 
-			if (clr == Color.FromArgb(255, 255, 0))
+			if (clr == Color.Yellow)
 			{
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.Enter;
@@ -190,7 +190,7 @@ namespace GRemote
 
 			}
 
-			if (clr == Color.FromArgb(0, 255, 0))
+			if (clr == Color.Lime)
 			{
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.Right;
@@ -216,7 +216,7 @@ namespace GRemote
 
 			// Alt goes down before F4 so the PC sees Alt+F4; only byte 1 of the reused buffer
 			// changes between the two sends.
-			if (clr == Color.FromArgb(0, 0, 255))
+			if (clr == Color.Blue)
 			{
 				buffer[0] = (byte)FType.KeyDown;
 				buffer[1] = (byte)Keys.LMenu;

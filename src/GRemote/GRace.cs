@@ -92,7 +92,7 @@ namespace GRemote
         {
             ImageAttributes imageAttributes = new ImageAttributes();
             // Magenta pixels of the race image are drawn transparent.
-            imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+            imageAttributes.SetColorKey(Color.Magenta, Color.Magenta);
 
             gOff = Graphics.FromImage(bmp);
             gOff.DrawImage(ImgGRace, ImgGRaceContainer, 0, 0, ImgGRace.Width, ImgGRace.Height, GraphicsUnit.Pixel, imageAttributes);
@@ -113,7 +113,7 @@ namespace GRemote
             if (pixel != Color.White)
                 ParentForm.VibraBlink();
 
-            if (pixel == Color.FromArgb(0, 255, 0))
+            if (pixel == Color.Lime)
             {
                 // Back is handled only by the hold timer and sends no key.
                 BackStoper.Start(800,3);
@@ -123,16 +123,16 @@ namespace GRemote
             if (pixel == Color.FromArgb(0, 130, 0))
                 key_num = 0;
 
-            if (pixel == Color.FromArgb(0, 0, 255))
+            if (pixel == Color.Blue)
                 key_num = 1;
 
-            if (pixel == Color.FromArgb(0, 0, 0))
+            if (pixel == Color.Black)
                 key_num = 2;
 
-            if (pixel == Color.FromArgb(0, 255, 255))
+            if (pixel == Color.Aqua)
                 key_num = 3;
 
-            if (pixel == Color.FromArgb(255, 255, 0))
+            if (pixel == Color.Yellow)
                 key_num = 4;
 
             if (pixel == Color.FromArgb(255, 0, 132))

@@ -45,7 +45,7 @@ namespace GRemote
 		public void OnPaint( PaintEventArgs e )
 		{
 			ImageAttributes attr = new ImageAttributes();
-			attr.SetColorKey( Color.FromArgb( 255, 0, 255 ), Color.FromArgb( 255, 0, 255 ) );
+			attr.SetColorKey( Color.Magenta, Color.Magenta );
 
 			gOff = Graphics.FromImage( bmp );
 			gOff.DrawImage( ImgGCenter, ImgGCenterContainer, 0, 0, ImgGCenter.Width, ImgGCenter.Height, GraphicsUnit.Pixel, attr );

@@ -128,7 +128,7 @@ namespace GRemote
             // Magenta is the transparent color key, so magenta pixels in the base image are not
             // drawn.
             ImageAttributes imageAttributes = new ImageAttributes();
-            imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+            imageAttributes.SetColorKey(Color.Magenta, Color.Magenta);
 
             // Graphics are created per paint and disposed at the end; the buffer itself is reused.
             gOff = Graphics.FromImage(bmp);// Set our graphics to draw on bitmap instead of our backbuffer

@@ -42,7 +42,7 @@ namespace GRemote
         public void OnPaint(System.Windows.Forms.PaintEventArgs e)
         {
             System.Drawing.Imaging.ImageAttributes imageAttributes = new System.Drawing.Imaging.ImageAttributes();
-            imageAttributes.SetColorKey(Color.FromArgb(255, 0, 255), Color.FromArgb(255, 0, 255));
+            imageAttributes.SetColorKey(Color.Magenta, Color.Magenta);
             gOff = Graphics.FromImage(bmp);
             gOff.DrawImage(ImgTpad, ImgTpadContainer, 0, 0, ImgTpad.Width, ImgTpad.Height, GraphicsUnit.Pixel, imageAttributes);
             if (BackKey)
@@ -64,8 +64,8 @@ namespace GRemote
             b = ImgTpadMask.GetPixel(e.X / ParentForm.Res.MaskDiv, e.Y / ParentForm.Res.MaskDiv);
             byte[] buffer = new byte[5];
             if ((b != Color.White) && (b != Color.Black)) ParentForm.VibraBlink();
-            if (b == Color.FromArgb(0, 255, 255)) BackKey = true;
-            if (b == Color.FromArgb(0, 255, 0)) KbdKey = true;
+            if (b == Color.Aqua) BackKey = true;
+            if (b == Color.Lime) KbdKey = true;
 
             if (b == Color.Red)
             {
